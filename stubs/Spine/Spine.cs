@@ -1,0 +1,28 @@
+// Stand-in for the spine-unity runtime (not its code): only the names that BuddyAnim uses.
+using UnityEngine;
+
+namespace Spine
+{
+    public class SkeletonAnimation : MonoBehaviour
+    {
+        public float timeScale = 1;
+    }
+
+    public class AnimationState
+    {
+    }
+
+    public class EventData
+    {
+        public string Name { get; private set; }
+
+        public EventData(string name) { Name = name; }
+    }
+
+    public class Event
+    {
+        public EventData Data { get; private set; }
+
+        public Event(EventData data) { Data = data; }
+    }
+}
