@@ -115,6 +115,8 @@ public class GameScene
 
 	void Build()
 	{
+		// First, so that its Start hides the layouts before any script in them starts.
+		GameManager manager = Add<GameManager>("GameManager", null);
 		GameObject camera = Obj("Main Camera", null, 0, 0, -10);
 		camera.tag = "MainCamera";
 		Camera cam = camera.AddComponent<Camera>();
@@ -133,7 +135,6 @@ public class GameScene
 		LeaderboardController board = BuildLeaderboard();
 		BuildWeather(cam, play);
 
-		GameManager manager = Add<GameManager>("GameManager", null);
 		manager.Layouts = new BaseController[] { splash, menu, play, board };
 
 		Buttons["play"] = () => manager.LayoutTransition(GameManager.Scenes.Playground);
@@ -204,6 +205,15 @@ public class GameScene
 		paralax.StaticPlans = new ParalaxPlanBase[] { fieldPlan };
 		cameraController.Cam = cam;
 		cameraController.Paralax = paralax;
+
+		GameObject ground = Obj("Ground", t, 0, -5.5f);
+		ground.tag = "Ground";
+		Box(ground, 60, 1);
+		// Beyond the right edge: a can that flies there while the ball waits is removed.
+		GameObject wall = Obj("Wall", t, 10.5f);
+		wall.tag = "Wall";
+		Box(wall, 1, 20, true);
+		wall.AddComponent<WallScrpt>();
 
 		Add<TuochControll>("PlayArea", t).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(17.78f, 10);
 

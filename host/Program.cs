@@ -18,7 +18,7 @@ public static class Program
 			Input.location.GiveFix(float.Parse(args[location + 1]), float.Parse(args[location + 2]));
 		}
 
-		string line;
+		string line, layout = "";
 		while((line = Console.ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split(' ', 2);
@@ -55,6 +55,12 @@ public static class Program
 				default:
 					Console.WriteLine("Commands: wait S, press [X Y], release [X Y], click NAME, type TEXT, hit can|board|ring|rim|coin, show");
 					break;
+			}
+			// The screen changes to another layout.
+			if(scene.Layout != layout)
+			{
+				layout = scene.Layout;
+				Console.WriteLine("Layout: " + layout);
 			}
 		}
 	}

@@ -47,7 +47,7 @@ namespace DG.Tweening
         {
             if (setter == null)
                 setter = startup();
-            setter(Eases.Evaluate(ease, progress));
+            setter(progress >= 1 ? 1 : Eases.Evaluate(ease, progress));
         }
 
         /// <summary>Moves the tween on by dt seconds; true once it has completed its loops.</summary>
@@ -267,31 +267,29 @@ namespace DG.Tweening
             return DOTween.Add(new Tweener { target = target, duration = duration, startup = startup });
         }
 
-        static Tweener Float(object target, float duration, Func<float> getter, Action<float> setter, float end)
+        /// <summary>Reads the start value when the tween starts; the last step sets the end value itself.</summary>
+        static Tweener Lerp<T>(object target, float duration, Func<T> getter, Action<T> setter, T end, Func<T, T, float, T> lerp)
         {
             return To(target, duration, () =>
             {
-                float start = getter();
-                return k => setter(start + (end - start) * k);
+                T start = getter();
+                return k => setter(k >= 1 ? end : lerp(start, end, k));
             });
+        }
+
+        static Tweener Float(object target, float duration, Func<float> getter, Action<float> setter, float end)
+        {
+            return Lerp(target, duration, getter, setter, end, (a, b, k) => a + (b - a) * k);
         }
 
         static Tweener Vector(object target, float duration, Func<Vector3> getter, Action<Vector3> setter, Vector3 end)
         {
-            return To(target, duration, () =>
-            {
-                Vector3 start = getter();
-                return k => setter(Vector3.Lerp(start, end, k));
-            });
+            return Lerp(target, duration, getter, setter, end, Vector3.Lerp);
         }
 
         static Tweener Tint(object target, float duration, Func<Color> getter, Action<Color> setter, Color end)
         {
-            return To(target, duration, () =>
-            {
-                Color start = getter();
-                return k => setter(Color.Lerp(start, end, k));
-            });
+            return Lerp(target, duration, getter, setter, end, Color.Lerp);
         }
 
         /// <summary>Swings out towards start + punch and back, dying away, to end where it started.</summary>
