@@ -14,8 +14,7 @@ public class AutoRotateObject : MonoBehaviour
 		GetComponent<Animation>().GetClip("idle1").wrapMode = WrapMode.Loop;
         // Start an animation.
         GetComponent<Animation>().Play("idle1");
-		// Speed gets a random offset in the range 40 to 60, but Update rotates at a fixed 60
-		// degrees per second.
+		// Speed gets a random offset in the range 40 to 60.
 		speed += (Random.Range((float)-10, (float)10));
 		
 		rotating = true;
@@ -26,7 +25,7 @@ public class AutoRotateObject : MonoBehaviour
 	{
 		if (rotating)
 		{
-			transform.Rotate(Vector3.up * 60 * Time.deltaTime * (float)dir);
+			transform.Rotate(Vector3.up * speed * Time.deltaTime * (float)dir);
 		}
 	}
 	

@@ -41,9 +41,7 @@ public class BankaScr : MonoBehaviour {
                 if (rnd < 30)
                     PlaygroundController.Instance.ShowGoal(" Гол ! ! !");
 
-                // The index range comes from CanHit's count but selects from PopavSnd, so PopavSnd
-                // must hold at least as many clips.
-                var rnd1 = Random.Range(0, PlayerController.Instance.CanHit.Count);
+                var rnd1 = Random.Range(0, PlayerController.Instance.PopavSnd.Count);
                 AudioController.PlayStream(PlayerController.Instance.BankaSource, PlayerController.Instance.PopavSnd[rnd1], false);
 
                 if (!PlayerController.Instance.BankaSource.isPlaying)

@@ -421,10 +421,11 @@ public class WeatherController : MonoBehaviour
     }
 
     /// <summary>
-    /// Checked in order, with minutes ignored. Anything that matches no range, including 21.5 to
-    /// 4.5, is Night.
+    /// Checked in order on hour + minutes. Anything that matches no range, including 21.5 to 4.5,
+    /// is Night.
     /// </summary>
     public TimePeriod GetTimePeriod(float hour, float minutes){
+        hour += minutes;
         if(hour >= EarlyInTheMorning.start && hour < EarlyInTheMorning.end){
             return TimePeriod.EarlyInTheMorning;
         }
