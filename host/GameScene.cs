@@ -64,12 +64,22 @@ public class GameScene
 		return particles;
 	}
 
+	/// <summary>
+	/// A canvas: its UI is laid out in canvas units, 100 to a world unit, as the game assumes.
+	/// </summary>
+	static RectTransform Canvas(string name, Transform parent)
+	{
+		RectTransform canvas = Ui<RectTransform>(name, parent);
+		canvas.localScale = Vector3.one * 0.01f;
+		return canvas;
+	}
+
 	static T Ui<T>(string name, Transform parent, float x = 0, float y = 0) where T : Component
 	{
 		GameObject obj = new GameObject(name, typeof(RectTransform));
 		obj.transform.SetParent(parent, false);
 		obj.transform.localPosition = new Vector3(x, y);
-		return obj.AddComponent<T>();
+		return obj.GetComponent<T>() ?? obj.AddComponent<T>();
 	}
 
 	static Text Label(string name, Transform parent, string text = "", float alpha = 1, bool outline = false)
@@ -242,7 +252,7 @@ public class GameScene
 		play.CoinsRain.gameObject.SetActive(false);
 		play.BallsRain = Particles("BallsRain", t);
 
-		Transform ui = Ui<RectTransform>("UI", t);
+		Transform ui = Canvas("UI", t);
 		play.WindGroup = Ui<RectTransform>("WindGroup", ui);
 		play.WindForceTxt = Label("WindForce", play.WindGroup);
 		play.BallsTxt = Label("Balls", ui);
@@ -257,11 +267,11 @@ public class GameScene
 		play.ScoreHugeTxt = Label("HugeScore", play.HugeScore.transform);
 		play.BallShoot = Obj("BallShoot", ui);
 		// The coin counter and the pause panel slide in from beyond the screen's edges.
-		play.CoinsBuffer = Obj("CoinsBuffer", Obj("CoinsAnchor", ui, 8).transform, 2.1f);
+		play.CoinsBuffer = Obj("CoinsBuffer", Obj("CoinsAnchor", t, 8).transform, 2.1f);
 		play.CoinsTxt = Label("Coins", play.CoinsBuffer.transform);
 
 		play.PauseFade = Fade("PauseFade", t, -1).gameObject;
-		play.PauseBuffer = Obj("PauseBuffer", Obj("PauseAnchor", ui, -13, 0, -1.5f).transform);
+		play.PauseBuffer = Obj("PauseBuffer", Obj("PauseAnchor", t, -13, 0, -1.5f).transform);
 		Label("PauseTitle", play.PauseBuffer.transform, "Пауза");
 		play.FadeWinScreen = Fade("WinFade", t, -2);
 		play.WinScreen = Obj("WinScreen", t, 0, 12, -2.5f);
@@ -330,7 +340,7 @@ public class GameScene
 		player.RedFlag = Flag("RedFlag", p);
 		player.BlueFlag = Flag("BlueFlag", p);
 
-		Transform ui = Ui<RectTransform>("KickUI", p);
+		Transform ui = Canvas("KickUI", p);
 		player.AngleImg = Ui<Image>("AngleMeter", ui);
 		player.AngleImg.fillAmount = 0;
 		player.WindImgRight = Ui<Image>("WindRight", ui).gameObject;
@@ -407,7 +417,7 @@ public class GameScene
 		board.loading_animation = Obj("Loading", t);
 
 		board.window_group = Ui<RectTransform>("WindowGroup", t);
-		board.leaderboard_page = Ui<RectTransform>("LeaderboardPage", board.window_group).gameObject;
+		board.leaderboard_page = Canvas("LeaderboardPage", board.window_group).gameObject;
 		board.user_score_parent = Ui<RectTransform>("Rows", board.leaderboard_page.transform);
 		board.player_score_page = Ui<RectTransform>("PlayerScorePage", board.window_group).gameObject;
 		Transform page = board.player_score_page.transform;
@@ -425,6 +435,7 @@ public class GameScene
 		score.score_text = Label("Points", row.transform);
 		board.user_score_prefab = row;
 		board.delimiter_prefab = EngineHost.Asset(new GameObject("Delimiter", typeof(RectTransform)));
+		Label("Dots", board.delimiter_prefab.transform, "...");
 		return board;
 	}
 
@@ -510,14 +521,27 @@ public class GameScene
 	}
 
 	/// <summary>
-	/// The current layout and every Text that can be seen: shown, not faded out, and on the screen.
+	/// The current layout, the weather on the play screen, and every Text that can be seen; a
+	/// leaderboard row shows on one line, marked when it is the player's own.
 	/// </summary>
 	public string Show()
 	{
 		StringBuilder show = new StringBuilder("Layout: " + Layout + "\n");
+		if(Layout == "Playground")
+		{
+			show.Append("Weather: " + WeatherController.Instance.Weather + "\n");
+		}
 		foreach(Text text in VisibleTexts())
 		{
-			show.Append(text.gameObject.name + ": " + text.text + "\n");
+			LeaderboardUserScore row = text.transform.parent == null ? null : text.transform.parent.GetComponent<LeaderboardUserScore>();
+			if(row == null)
+			{
+				show.Append(text.gameObject.name + ": " + text.text + "\n");
+			}
+			else if(text == row.rank_text)
+			{
+				show.Append("Row: " + row.rank_text.text + " " + row.name_text.text + " " + row.score_text.text + (row.background_me.enabled ? "   <- you" : "") + "\n");
+			}
 		}
 		return show.ToString();
 	}

@@ -72,7 +72,10 @@ public class RoundTests : Play
 		Assert.Same(Player.TargetParrent, can.transform.parent);
 		Assert.False(can.GetComponent<Rigidbody2D>().isKinematic);
 
+		Wait(0.5f);
+		Assert.True(Player.PlayerAnimator.GetBool("Running"));
 		WaitUntil(() => Player.Initialized);
+		Assert.False(Player.PlayerAnimator.GetBool("Running"));
 		Assert.NotSame(first, Player.CurrentTarget);
 		Assert.InRange(Player.CurrentTarget.transform.position.x, GetScreen.left, GetScreen.right);
 		Assert.Equal(1, Player.ClearHit);

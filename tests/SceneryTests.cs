@@ -91,7 +91,7 @@ public class SceneryTests : Play
 		Assert.True(rocket == null && Player.KickButton.activeSelf);
 
 		Player.KickButton.SetActive(false);
-		rocket = Launch(Vector2.zero);
+		rocket = Launch(new Vector2(0, 0));
 		Wait(0.6f);
 		Assert.True(rocket == null && Player.KickButton.activeSelf);
 	}

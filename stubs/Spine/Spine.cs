@@ -14,15 +14,11 @@ namespace Spine
 
     public class EventData
     {
-        public string Name { get; private set; }
-
-        public EventData(string name) { Name = name; }
+        public string Name { get; }
     }
 
     public class Event
     {
-        public EventData Data { get; private set; }
-
-        public Event(EventData data) { Data = data; }
+        public EventData Data { get; }
     }
 }
