@@ -17,7 +17,6 @@ public class GameScene
 	/// </summary>
 	public readonly Dictionary<string, Action> Buttons = new Dictionary<string, Action>();
 
-
 	public static GameScene Load()
 	{
 		GameScene scene = new GameScene();

@@ -69,6 +69,9 @@ public class RoundTests : Play
 		Assert.Equal("+ 1", Round.ScoreAdderTxt.text);
 		Assert.Equal(1, PlayerPrefs.GetInt("BestScore"));
 		Assert.Equal("НОВЫЙ РЕКОРД!!!", Round.FeaverTxt.text);
+		// With this seed the goal banner comes, at the target.
+		Assert.Equal(" Гол ! ! !", Round.GoalTxt.text);
+		Assert.Equal(Round.TargetPos.x * 100, Round.GoalTxt.GetComponent<RectTransform>().anchoredPosition.x, 0.01);
 		Assert.Same(Player.TargetParrent, can.transform.parent);
 		Assert.False(can.GetComponent<Rigidbody2D>().isKinematic);
 

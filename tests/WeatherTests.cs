@@ -53,12 +53,14 @@ public class WeatherTests : Play
 	}
 
 	[Fact]
-	public void AFailedRequestIsLoggedToAnalytics()
+	public void AFailedRequestIsLoggedToAnalyticsAndTheWeatherDrawnAtRandom()
 	{
 		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
 		Input.location.GiveFix(55.75f, 37.62f);
 		Wait(0.1f);
 		Assert.Contains("Analytics stand-in: Weather / Weather obtain failure", Log.ToString());
+		// This seed draws a bad weather, never the default Clear.
+		Assert.NotEqual(Conditions.Clear, Weather.ActualWeather);
 	}
 
 	[Fact]

@@ -247,7 +247,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, string> values;
-        static string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "kick-the-cans", "PlayerPrefs.json");
+        static string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "cans-game", "PlayerPrefs.json");
 
         /// <summary>Host side (not in Unity): where the values are kept.</summary>
         public static string FilePath
