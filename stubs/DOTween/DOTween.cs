@@ -86,11 +86,6 @@ namespace DG.Tweening
     {
         readonly List<Tween> items = new List<Tween>();
 
-        public Sequence()
-        {
-            ease = Ease.Linear;
-        }
-
         public Sequence Append(Tween tween)
         {
             DOTween.tweens.Remove(tween);

@@ -74,7 +74,7 @@ namespace UnityEngine
             }
         }
 
-        void Attach(Component component)
+        internal void Attach(Component component)
         {
             component.gameObject = this;
             components.Add(component);
@@ -89,11 +89,6 @@ namespace UnityEngine
             if (activeInHierarchy)
                 EngineHost.Awake(component);
             return component;
-        }
-
-        internal void AddClone(Component component)
-        {
-            Attach(component);
         }
 
         public T GetComponent<T>() where T : class
