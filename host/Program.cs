@@ -18,7 +18,9 @@ public static class Program
 			Input.location.GiveFix(float.Parse(args[location + 1]), float.Parse(args[location + 2]));
 		}
 
-		string line, layout = "";
+		// The game opens on the splash.
+		string line, layout = scene.Layout;
+		Console.WriteLine("Layout: " + layout);
 		while((line = Console.ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split(' ', 2);
