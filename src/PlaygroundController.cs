@@ -480,6 +480,7 @@ public class PlaygroundController : BaseController
 		FadeWinScreen.gameObject.SetActive(false);
 		
 		PausePressed = false;
+		GameManager.Instance.Pause(false);
 		PauseInProgress = false;
 		
 		

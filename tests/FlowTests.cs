@@ -60,9 +60,14 @@ public class FlowTests : Play
 		Score("coin");
 		Kick();
 		Round.ShowStatusMessage("test", 2, false);
+		// Left from the pause panel: the menu is not paused.
+		Click("pause");
+		Wait(0.3f);
 		Click("menu");
 		Wait(1);
 		Assert.Equal("Menu", Scene.Layout);
+		Assert.False(GameManager.Instance.gPaused);
+		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(0, Round.MessageTxt.color.a);
 		Assert.Equal(0, Round.ScoreInt);
 
