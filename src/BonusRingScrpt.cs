@@ -49,8 +49,8 @@ public class BonusRingScrpt : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D other)
     {
-        // Rockets do not light; this needs CurrentBall to still be set when the ball leaves.
-        if (other.gameObject.tag == "Ball")
+        // Rockets do not light, nor does a ball whose shot has already ended.
+        if (other.gameObject.tag == "Ball" && other.gameObject == PlayerController.Instance.CurrentBall)
         {
             PlayerController.Instance.CurrentBall.GetComponent<BallController>().LightFire();
         }

@@ -6,11 +6,12 @@ public class ParalaxPlan : ParalaxPlanBase
  	public SpriteRenderer[] BacksSR;
 
  	/// <summary>
- 	/// Sprite choice changes when the camera x is within 0.01 past a multiple of this interval.
+ 	/// Sprite choice changes each time the camera x passes a multiple of this interval.
  	/// </summary>
  	public float backChangeInteval = 30.0f;
 
  	protected int ActiveSprite;
+ 	int ChangeStep;
 
  	public override void ExtraElementInit(int i){
  		BacksSR[i].sprite = Sprites[ActiveSprite];
@@ -18,6 +19,7 @@ public class ParalaxPlan : ParalaxPlanBase
 
  	public override void ExtraInit(){
 		ActiveSprite = 0;
+		ChangeStep = 0;
 
  		GetBackShift();
  	}
@@ -35,7 +37,9 @@ public class ParalaxPlan : ParalaxPlanBase
  	}
 
  	public void SpriteChange(float cam_pos){
- 		if(cam_pos%backChangeInteval < 0.01 && cam_pos > 0f){
+ 		int step = (int)(cam_pos/backChangeInteval);
+ 		if(step != ChangeStep && cam_pos > 0f){
+ 			ChangeStep = step;
 
  			// Random.Range with int arguments excludes the upper bound, so any sprite index is
  			// valid.

@@ -58,7 +58,7 @@ public class ParalaxPlanBase : MonoBehaviour
 
     	// Only forward camera movement scrolls the plan; going backwards leaves it in place.
     	if(shift.x > 0.0f){
-			tmpV3.x -= (shift.x * secondPlanParalax + Offset.x);
+			tmpV3.x -= shift.x * secondPlanParalax;
 		}
     	
     	// Plans whose factor equals max_paralax keep no vertical offset; smaller factors shift by

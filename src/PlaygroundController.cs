@@ -57,6 +57,11 @@ public class PlaygroundController : BaseController
 	private bool CoinBufferHide = false;
 	public int Coins4Ball;
 	/// <summary>
+	/// Coins already spent on bonus balls that the counter still shows until AnimateBonusBall
+	/// counts them down.
+	/// </summary>
+	private int SpentCoinsShown;
+	/// <summary>
 	/// Guards that drop overlapping calls: while a bonus message or score pop-up is running, a new
 	/// one is ignored rather than queued.
 	/// </summary>
@@ -72,6 +77,7 @@ public class PlaygroundController : BaseController
 		ScoreInt = 0;
 		ScoreMultiply = 1;
 		CoinsInt = 0;
+		SpentCoinsShown = 0;
 		BallsInt = 0;
 		Tweens = new List<Tween>();
 		HugeScore.SetActive(false);		
@@ -157,19 +163,20 @@ public class PlaygroundController : BaseController
 		CoinsBuffer.transform.DOKill();
 		CoinsInt = CoinsInt + num;
 		
-		// The ball is granted at once, but the coins are only drawn down later in
-		// AnimateBonusBall; between these two points CoinsInt still includes the spent coins.
+		// The ball is granted and its coins are spent at once; AnimateBonusBall only counts
+		// them down on the counter.
 		if(CoinsInt >= Coins4Ball)
 		{
 			BallsInt ++;
+			CoinsInt = CoinsInt - Coins4Ball;
+			SpentCoinsShown = SpentCoinsShown + Coins4Ball;
 		}
 			CoinsBuffer.transform.DOLocalMoveX (0, 0.6f).SetEase(Ease.OutCirc).OnComplete(()=> 
 			{
-				CoinsTxt.text = CoinsInt.ToString();
+				CoinsTxt.text = (CoinsInt + SpentCoinsShown).ToString();
 
-				// The check runs again after the 0.6 s slide, so a coin added meanwhile can also
-				// reach the threshold here.
-				if(CoinsInt >= Coins4Ball)
+				// Also counts down a ball granted by a coin whose slide a later coin cut short.
+				if(SpentCoinsShown > 0)
 				{
 					
 					AnimateBonusBall();
@@ -195,12 +202,13 @@ public class PlaygroundController : BaseController
 		BallsRain.Play();
 		BallImg.gameObject.GetComponent<RectTransform>().DOScale (Vector3.one, t).SetEase(Ease.InOutBounce);
 		
-		// Counts the coins down over 2 s, e.g. 12 coins with Coins4Ball 10 ticks from 12 to 2. The
-		// cast truncates each step, and the final value is the tween end value.
-		DOVirtual.Float(CoinsInt, CoinsInt - Coins4Ball, t, X => 
+		// Counts the spent coins off the counter over 2 s, e.g. 12 shown with Coins4Ball 10 ticks
+		// from 12 to 2; coins added meanwhile stay in CoinsInt.
+		int spent = SpentCoinsShown;
+		SpentCoinsShown = 0;
+		DOVirtual.Float(spent, 0, t, X => 
 		{
-			CoinsInt = (int)X;
-			CoinsTxt.text = CoinsInt.ToString();
+			CoinsTxt.text = (CoinsInt + (int)X).ToString();
 		}).SetUpdate(UpdateType.Fixed).OnComplete(()=>
 			{
 				
@@ -259,6 +267,7 @@ public class PlaygroundController : BaseController
 	public void ShowStatusMessage(string mess, float time = 2, bool PunchScale = true)
 	{
 		MessageTxt.DOFade (1, 0.3f);
+		MessageTxt.GetComponent<Outline>().DOFade (1, 0.3f);
 		MessageTxt.text = mess;
 		RectTransform MessageObj = MessageTxt.GetComponent<RectTransform>();
 		MessageObj.localScale = Vector3.one;
@@ -482,6 +491,9 @@ public class PlaygroundController : BaseController
 		PausePressed = false;
 		GameManager.Instance.Pause(false);
 		PauseInProgress = false;
+		// KillAll below drops the callbacks that would clear these.
+		ShowingMessage = false;
+		AdderonScreen = false;
 		
 		
 		tempFade = MessageTxt.color;

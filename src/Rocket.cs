@@ -46,11 +46,11 @@ public class Rocket : MonoBehaviour {
 	//Destroy rocket if it stop
 	void Update()
 	{
-		// Both velocity parts are signed, so movement left or down also counts as stopped. This
-		// check runs every frame until the delayed removal.
-		if(GetComponent<Rigidbody2D>().velocity.x < 1)
+		// Slow means under 1 on both axes, whichever way it flies. This check runs every frame
+		// until the delayed removal.
+		if(Mathf.Abs(GetComponent<Rigidbody2D>().velocity.x) < 1)
 		{
-			if(GetComponent<Rigidbody2D>().velocity.y < 1)
+			if(Mathf.Abs(GetComponent<Rigidbody2D>().velocity.y) < 1)
 			{
 				Destroy();
 			}

@@ -59,6 +59,7 @@ public class FlowTests : Play
 		StartRound();
 		Score("coin");
 		Kick();
+		Assert.True(Scene.Hit("can"));
 		Round.ShowStatusMessage("test", 2, false);
 		// Left from the pause panel: the menu is not paused.
 		Click("pause");
@@ -79,6 +80,12 @@ public class FlowTests : Play
 		Assert.Equal(3, Object.FindObjectsOfType<BankaScr>().Length);
 		Assert.Single(Object.FindObjectsOfType<CoinScr>());
 		Assert.Equal("0", Round.ScoreTxt.text);
+
+		// The score pop-up that the release cut short does not block the next one.
+		Kick();
+		Assert.True(Scene.Hit("can"));
+		Wait(0.1f);
+		Assert.True(Round.ScoreAdderTxt.color.a > 0.5f);
 	}
 
 	[Fact]

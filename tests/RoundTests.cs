@@ -195,9 +195,13 @@ public class RoundTests : Play
 		}
 		Assert.Equal(Player.BallsPerLevel + 1, Round.BallsInt);
 		Assert.True(Round.CoinsRain.isPlaying);
+		// A coin picked while the counter counts down is kept.
+		Kick(0.05f);
+		Assert.True(Round.CoinsRain.isPlaying);
+		Assert.True(Scene.Hit("coin"));
 		Wait(1.5f);
-		Assert.Equal(0, Round.CoinsInt);
-		Assert.Equal("0", Round.CoinsTxt.text);
+		Assert.Equal(1, Round.CoinsInt);
+		Assert.Equal("1", Round.CoinsTxt.text);
 		Assert.False(Round.CoinsRain.isPlaying);
 	}
 
@@ -230,16 +234,27 @@ public class RoundTests : Play
 		// A board hit ends the streak.
 		Score("board");
 		Assert.Equal(0, Player.ClearHit);
+
+		// A ball that leaves the ring after its shot has ended lights nothing.
+		Kick();
+		Collider2D ring = Target.Ring.GetComponent<CircleCollider2D>();
+		GameObject stopped = Player.CurrentBall;
+		EngineHost.Contact(stopped.GetComponent<Collider2D>(), ring);
+		Assert.True(Scene.Hit("can"));
+		WaitUntil(() => Player.CurrentBall != stopped);
+		EngineHost.Separate(stopped.GetComponent<Collider2D>(), ring);
+		Assert.False(stopped.GetComponent<BallController>().Fire.activeSelf);
 	}
 
 	[Fact]
 	public void TenCleanHitsMakeAFireBallThatExplodesOnTheBoard()
 	{
 		StartRound();
+		// Four coins on the way: the fire ball's three then buy one ball, not two.
 		for(int i = 0; i < 10; i++)
 		{
 			Assert.False(Player.FireBall);
-			Score();
+			Score(i < 4 ? new[] { "coin" } : new string[0]);
 		}
 		Assert.True(Player.FireBall);
 		Wait(0.6f);
@@ -247,11 +262,12 @@ public class RoundTests : Play
 
 		Kick();
 		Assert.True(Scene.Hit("coin"));
-		Assert.Equal(3, Round.CoinsInt);
+		Assert.Equal(2, Round.CoinsInt);
+		Assert.Equal(Player.BallsPerLevel + 1, Round.BallsInt);
 		Assert.True(Scene.Hit("board"));
 		Wait(0.1f);
 		Assert.True(Player.Boom.isPlaying);
-		Assert.Equal(Player.BallsPerLevel - 1, Round.BallsInt);
+		Assert.Equal(Player.BallsPerLevel, Round.BallsInt);
 		WaitUntil(() => Player.Initialized);
 		Assert.False(Player.FireBall);
 		Assert.Equal(0, Player.ClearHit);

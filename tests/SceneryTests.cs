@@ -80,7 +80,8 @@ public class SceneryTests : Play
 	{
 		StartRound();
 		Player.KickButton.SetActive(false);
-		Rocket rocket = Launch(new Vector2(8, 8));
+		// Flying left and down at full speed is not slowing.
+		Rocket rocket = Launch(new Vector2(-8, -8));
 		Wait(0.1f);
 		Assert.False(Player.Boom.isPlaying);
 		GameObject wall = new GameObject("SolidWall");
