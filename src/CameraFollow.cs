@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Follows the target only vertically; X and Z keep their values.
 /// </summary>
-public class Camerafollow : MonoBehaviour
+public class CameraFollow : MonoBehaviour
 {
     public GameObject FollowTargetOBJ;
 

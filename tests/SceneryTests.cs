@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// Jobs 17 and 18: the parallax background and the small behaviours of clouds, cans, rockets, the
-/// menu ball and Camerafollow.
+/// menu ball and CameraFollow.
 /// </summary>
 public class SceneryTests : Play
 {
@@ -120,13 +120,13 @@ public class SceneryTests : Play
 	}
 
 	[Fact]
-	public void CamerafollowFollowsItsTargetOnlyVertically()
+	public void CameraFollowFollowsItsTargetOnlyVertically()
 	{
 		GameObject target = new GameObject("FollowTarget");
 		target.transform.position = new Vector3(5, 4);
 		GameObject follower = new GameObject("Follower");
 		follower.transform.position = new Vector3(1, 0, -10);
-		Camerafollow follow = follower.AddComponent<Camerafollow>();
+		CameraFollow follow = follower.AddComponent<CameraFollow>();
 		follow.FollowTargetOBJ = target;
 		follow.FollowSpeed = 5;
 		Wait(2);
