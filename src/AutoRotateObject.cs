@@ -15,7 +15,7 @@ public class AutoRotateObject : MonoBehaviour
         // Start an animation.
         GetComponent<Animation>().Play("idle1");
 		// Speed gets a random offset in the range 40 to 60.
-		speed += (Random.Range((float)-10, (float)10));
+		speed += (Random.Range(-10f, 10f));
 		
 		rotating = true;
 	}
@@ -25,7 +25,7 @@ public class AutoRotateObject : MonoBehaviour
 	{
 		if (rotating)
 		{
-			transform.Rotate(Vector3.up * speed * Time.deltaTime * (float)dir);
+			transform.Rotate(Vector3.up * speed * Time.deltaTime * dir);
 		}
 	}
 	

@@ -145,7 +145,7 @@ public class LeaderboardController : BaseController
 			if(i > 0){
 				// This test must match the sizing loop above, or rows overflow or leave a gap.
 				if(HighScore.leaderboard[i].rank - HighScore.leaderboard[i-1].rank > 1){
-					GameObject delimiter = (GameObject)Instantiate(delimiter_prefab);
+					GameObject delimiter = Instantiate(delimiter_prefab);
 					RectTransform tdelim = delimiter.GetComponent<RectTransform>();
 					tdelim.SetParent(user_score_parent, false);
 					tdelim.localPosition = new Vector3(0.0f, y ,0.0f);
@@ -157,7 +157,7 @@ public class LeaderboardController : BaseController
 				}
 			}
 
-			GameObject user_score = (GameObject)Instantiate(user_score_prefab);
+			GameObject user_score = Instantiate(user_score_prefab);
 			LeaderboardUserScore lb = user_score.GetComponent<LeaderboardUserScore>();
 			
 			lb.Init(HighScore.leaderboard[i]);
@@ -175,7 +175,7 @@ public class LeaderboardController : BaseController
 
 		// A delimiter always closes the list, even when it is empty, which is what the extra
 		// sizing cell is for.
-		GameObject delimiter2 = (GameObject)Instantiate(delimiter_prefab);
+		GameObject delimiter2 = Instantiate(delimiter_prefab);
 		RectTransform tdelim2 = delimiter2.GetComponent<RectTransform>();
 		tdelim2.SetParent(user_score_parent, false);
 		tdelim2.localPosition = new Vector3(0.0f, y ,0.0f);
