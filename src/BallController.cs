@@ -24,7 +24,7 @@ public class BallController : MonoBehaviour
     /// </summary>
     public void Initialize()
     {
-        Fire = transform.transform.FindChild("Fire").gameObject;
+        Fire = transform.FindChild("Fire").gameObject;
         BallFire = Fire.GetComponent<ParticleSystem>();
         BallRB = GetComponent<Rigidbody2D>();
         BallSR = GetComponent<SpriteRenderer>();
@@ -185,9 +185,7 @@ public class BallController : MonoBehaviour
     bool CheckOutPosition()
     {
         var ballPos = transform.position;
-        Vector3 targPos = Vector3.zero;
-        
-        targPos = PlayerController.Instance.GetCurrentTargetPos();
+        Vector3 targPos = PlayerController.Instance.GetCurrentTargetPos();
 
         // Out when the ball is right of the target and over two units above it, or over two units
         // right of it at any height.
@@ -216,7 +214,7 @@ public class BallController : MonoBehaviour
         if (!PlaygroundController.Instance.PausePressed && !PlayerController.Instance.Reloading && PlayerController.Instance.Hitted)
         {
             CheckLayer();
-            if ((CheckVelocityZero()))
+            if (CheckVelocityZero())
             {
                 // Each reason has its own fade time; the first check that passes wins, since
                 // EndRound ignores the rest.

@@ -68,13 +68,10 @@ public class CameraController : MonoBehaviour {
 
     Vector3 GetPosition()
     {
-        float posX = 0f;
-        float posY = 0f;
-        
         // Center placing the view's left and bottom edges on the screen bounds, in units scaled by
         // 100.
-        posX = GetScreen.left* 100+ Cam.orthographicSize * Cam.aspect * 100;
-        posY = GetScreen.bottom * 100 + Cam.orthographicSize * 100;
+        float posX = GetScreen.left* 100+ Cam.orthographicSize * Cam.aspect * 100;
+        float posY = GetScreen.bottom * 100 + Cam.orthographicSize * 100;
         
         CamPos = new Vector3(posX, posY,0f);
         return CamPos;

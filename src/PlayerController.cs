@@ -165,7 +165,7 @@ public class PlayerController : MonoBehaviour
             isHitting = true;
             CurrentBallRB.isKinematic = false;
             CurrentBallRB.AddForce(GetForce());
-            CurrentBallRB.angularVelocity = UnityEngine.Random.Range(-800, -300);
+            CurrentBallRB.angularVelocity = Random.Range(-800, -300);
             AngleImg.fillAmount = 0f;
             int k = Random.Range(0, BallHit.Count);
             AudioController.PlaySound(BallHit[k], Vector3.zero);
@@ -430,7 +430,7 @@ public class PlayerController : MonoBehaviour
         PlayerAnimator.speed = 2.5f;
         PlayerAnimator.SetBool("WBack", true);
 
-        PlayerTransform.transform.DOMove(new Vector3(GetScreen.left + 1f, BallPosition.y-BallHalf, BallPosition.z), 0.7f).SetEase(Ease.InOutSine)
+        PlayerTransform.DOMove(new Vector3(GetScreen.left + 1f, BallPosition.y-BallHalf, BallPosition.z), 0.7f).SetEase(Ease.InOutSine)
             .OnComplete((() =>
             {
                 PlayerAnimator.SetBool("WBack", false);

@@ -398,7 +398,7 @@ public class WeatherController : MonoBehaviour
             float pixel_in_hour = screen_half_width * 2 / night_length;
             float x = -screen_half_width + hr * pixel_in_hour;
             Moon.position = calcSkyObjPos(x);
-            Moon_obj.transform.localPosition = Moon.position;
+            Moon_obj.localPosition = Moon.position;
         }
         if(Sun.enabled){
             // The sun crosses from Morning.start (5) to Evening.end (20). At 12:30, 7.5 of 15
@@ -408,7 +408,7 @@ public class WeatherController : MonoBehaviour
             float pixel_in_hour = screen_half_width * 2 / day_length;
             float x = -screen_half_width + hr * pixel_in_hour;
             Sun.position = calcSkyObjPos(x);
-            Sun_obj.transform.localPosition = Sun.position;
+            Sun_obj.localPosition = Sun.position;
         }
         Moon_obj.gameObject.SetActive(Moon.enabled);
         Stars_particle.gameObject.SetActive(Moon.enabled);
