@@ -256,31 +256,31 @@ public class WeatherController : MonoBehaviour
         }
     }
 
-    WeatherConditions RecoverWeatherID(string www){
-        var node = JSON.Parse(www);
+    WeatherConditions RecoverWeatherID(string json){
+        var node = JSON.Parse(json);
         
         // Only the first weather entry is read; an unlisted icon falls through to Clear.
-        string Weather = node["weather"][0]["icon"];
+        string icon = node["weather"][0]["icon"];
 
-        int id = Clouds.IndexOf(Weather);
+        int id = Clouds.IndexOf(icon);
         if(id >= 0){
             return WeatherConditions.Clouds;
         }
-        id = Rain.IndexOf(Weather);
+        id = Rain.IndexOf(icon);
         if(id >= 0){
-            if(Rain[0].Equals(Weather) || Rain[1].Equals(Weather)){
+            if(Rain[0].Equals(icon) || Rain[1].Equals(icon)){
                 return WeatherConditions.Rain;
             }else{
                 return WeatherConditions.RainShower;
             }
         }
-        id = Snow.IndexOf(Weather);
+        id = Snow.IndexOf(icon);
         if(id >= 0)
             return WeatherConditions.Snow;
-        id = Thunder.IndexOf(Weather);
+        id = Thunder.IndexOf(icon);
         if(id >= 0)
             return WeatherConditions.Thunderstorm;
-        id = Fog.IndexOf(Weather);
+        id = Fog.IndexOf(icon);
         if(id >= 0){
             return WeatherConditions.Fog;
         }
