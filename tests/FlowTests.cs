@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1-3, 19 and 20: the splash, the menu, the exit prompt, leaving a round, and the best score
-/// that lasts between runs.
+/// The splash, the menu, the exit prompt, leaving a round, and the best score that lasts between
+/// runs.
 /// </summary>
 public class FlowTests : Play
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 12 and 13: the leaderboard against the stand-in server, and posting a best score.
+/// The leaderboard against the stand-in server, and posting a best score.
 /// </summary>
 public class LeaderboardTests : Play
 {

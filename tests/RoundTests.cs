@@ -3,8 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 4-11: a round from its start through kicks, hits, misses, coins, rings, fire and pause to
-/// its end.
+/// A round from its start through kicks, hits, misses, coins, rings, fire and pause to its end.
 /// </summary>
 public class RoundTests : Play
 {

@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 17 and 18: the parallax background and the small behaviours of clouds, cans, rockets, the
-/// menu ball and CameraFollow.
+/// The parallax background and the small behaviours of clouds, cans, rockets, the menu ball and
+/// CameraFollow.
 /// </summary>
 public class SceneryTests : Play
 {

@@ -8,8 +8,7 @@ using Xunit;
 using Conditions = WeatherController.WeatherConditions;
 
 /// <summary>
-/// Jobs 14-16: the weather from the service or at random, the time of day, the time-lapse and the
-/// thunder.
+/// The weather from the service or at random, the time of day, the time-lapse and the thunder.
 /// </summary>
 public class WeatherTests : Play
 {
