@@ -344,8 +344,8 @@ public class PlayerController : MonoBehaviour
             int chance = Random.Range(0, 100);
             if (chance < 30)
             {
-                int text = Random.Range(0, ClearHitTexts.Count);    
-                PlaygroundController.Instance.ShowBonusMessage(ClearHitTexts[text], 0.7f);  
+                int textIndex = Random.Range(0, ClearHitTexts.Count);    
+                PlaygroundController.Instance.ShowBonusMessage(ClearHitTexts[textIndex], 0.7f);  
             }
         }
 
